@@ -63,10 +63,13 @@ namespace Shared
                 finally
                 {
                     // Runs on both normal completion and early stop, so the arc and the background
-                    // are reset either way.
-                    IsStartLoading = false;
+                    // are reset either way, but not once StartLoading has replaced this run: the
+                    // check runs on the main thread, where StartLoading sets the new thread.
+                    Thread run = Thread.CurrentThread;
                     Application.RunOnMainThread(new Action(() =>
                     {
+                        if (mLoadingThead != run) return;
+                        IsStartLoading = false;
                         Progress = 0f;
                         mProgressLoadingView.BackgroundColor = UIColor.Clear;
                     }));
@@ -163,7 +166,7 @@ namespace Shared
             /// <summary>
             /// Minus a quarter turn, so the arc starts a quarter turn before angle zero.
             /// </summary>
-            public nfloat StartAngle = (nfloat)-(Math.PI / 2);
+            public nfloat StartAngle = (nfloat)(-(Math.PI / 2));
             bool isShow = true;
             public void InitWithFrameArc(CGRect mCGRect)
             {
