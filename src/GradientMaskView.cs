@@ -146,6 +146,7 @@ namespace Shared
                 // build it, so it is released straight after.
                 CGGradient gradient = new CGGradient(jColor, mGradientColors);
                 jColor.Dispose();
+                ctx.AddRect(rect);
                 ctx.Clip();
                 // The start and end points share the same x, so the gradient varies only
                 // vertically: rect.Top gets the first color and rect.Bottom the last.

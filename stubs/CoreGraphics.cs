@@ -103,6 +103,7 @@ namespace CoreGraphics
         public List<CGContextCall> Calls { get; } = new List<CGContextCall>();
         internal void Record(string name, params object[] args) => Calls.Add(new CGContextCall(name, args));
 
+        public void AddRect(CGRect rect) => Record(nameof(AddRect), rect);
         public void Clip() => Record(nameof(Clip));
         public void DrawLinearGradient(CGGradient gradient, CGPoint startPoint, CGPoint endPoint, CGGradientDrawingOptions options) => Record(nameof(DrawLinearGradient), startPoint, endPoint, gradient.Colors, options);
         public void SetLineWidth(nfloat width) => Record(nameof(SetLineWidth), width);

@@ -45,11 +45,13 @@ namespace Tests
             Assert.Equal(new CGRect(5, 6, 40, 80), mask.uiView.Frame);
             RunLoop(0.05);
             List<CGContextCall> calls = mask.uiView.LastDraw.Calls;
-            Assert.Equal("Clip", calls[0].Name);
-            Assert.Equal("DrawLinearGradient", calls[1].Name);
-            Assert.Equal(new CGPoint(0, 0), calls[1].Args[0]);
-            Assert.Equal(new CGPoint(0, 80), calls[1].Args[1]);
-            CGColor[] colours = (CGColor[])calls[1].Args[2];
+            Assert.Equal("AddRect", calls[0].Name);
+            Assert.Equal(new object[] { new CGRect(0, 0, 40, 80) }, calls[0].Args);
+            Assert.Equal("Clip", calls[1].Name);
+            Assert.Equal("DrawLinearGradient", calls[2].Name);
+            Assert.Equal(new CGPoint(0, 0), calls[2].Args[0]);
+            Assert.Equal(new CGPoint(0, 80), calls[2].Args[1]);
+            CGColor[] colours = (CGColor[])calls[2].Args[2];
             Assert.Equal(new[] { 0.0, 0x40 / 255.0, 0x80 / 255.0, 0xCC / 255.0 }, colours.Select(c => c.Components[3]));
         }
 
@@ -61,7 +63,7 @@ namespace Tests
             mask.GradientColors = null;
             mask.GradientColors = new uint[0];
             RunLoop(0.05);
-            CGColor[] colours = (CGColor[])mask.uiView.LastDraw.Calls[1].Args[2];
+            CGColor[] colours = (CGColor[])mask.uiView.LastDraw.Calls[2].Args[2];
             Assert.Equal(2, colours.Length);
             AssertColour(colours[0], 0x10, 0x20, 0x30, 0xFF);
             AssertColour(colours[1], 0x40, 0x50, 0x60, 0x80);
