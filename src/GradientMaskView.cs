@@ -87,12 +87,12 @@ namespace Shared
             // A null or empty list is ignored and the previous colors stay, so right after
             // construction that leaves the button's single clear color.
             if (colors == null || colors.Length == 0) return;
-            CGColor[] mCGColors = new CGColor[colors.Length];
+            CGColor[] cgColors = new CGColor[colors.Length];
             for (int i = 0; i < colors.Length; i++)
             {
-                mCGColors[i] = RENVETOUtils.GetUIColorWithUint(colors[i]).CGColor;
+                cgColors[i] = RENVETOUtils.GetUIColorWithUint(colors[i]).CGColor;
             }
-            mGradientButton.GradientColors = mCGColors;
+            mGradientButton.GradientColors = cgColors;
         }
 
         public class GradientButton : UIView
@@ -141,11 +141,11 @@ namespace Shared
 
             void DrawWithGradient(CGContext ctx, CGRect rect)
             {
-                CGColorSpace jColor = CoreGraphics.CGColorSpace.CreateDeviceRGB();
+                CGColorSpace colorSpace = CoreGraphics.CGColorSpace.CreateDeviceRGB();
                 // Creates a gradient with one stop per CGColor; the color space is only needed to
                 // build it, so it is released straight after.
-                CGGradient gradient = new CGGradient(jColor, mGradientColors);
-                jColor.Dispose();
+                CGGradient gradient = new CGGradient(colorSpace, mGradientColors);
+                colorSpace.Dispose();
                 ctx.AddRect(rect);
                 ctx.Clip();
                 // The start and end points share the same x, so the gradient varies only

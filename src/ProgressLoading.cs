@@ -27,7 +27,7 @@ namespace Shared
             LoadingBackgroundColor = 0x30696969;
         }
 
-        Thread mLoadingThead;
+        Thread mLoadingThread;
         bool IsStartLoading;
         UIColor mLoadingBackgroundColor = UIColor.Gray;
         public void StartLoading(int mTime = 3000)
@@ -37,26 +37,26 @@ namespace Shared
             if (mTime < 1000) mTime = 1000;
             EndLoading();
             mProgressLoadingView.BackgroundColor = mLoadingBackgroundColor;
-            float PP = 0f;
+            float progress = 0f;
             // Sleep per step in ms: 3000 ms gives 30 ms. About a hundred 0.01 steps then make the
             // run last roughly the requested time.
-            int count = (int)(mTime * 0.01f);
-            mLoadingThead = new Thread(new ParameterizedThreadStart((obj) =>
+            int sleepPerStep = (int)(mTime * 0.01f);
+            mLoadingThread = new Thread(new ParameterizedThreadStart((obj) =>
             {
                 try
                 {
                     // Set inside the worker, and the loop stops as soon as EndLoading clears it.
                     IsStartLoading = true;
-                    while (PP <= 1f && IsStartLoading)
+                    while (progress <= 1f && IsStartLoading)
                     {
-                        PP += 0.01f;
+                        progress += 0.01f;
                         // Progress triggers a UIKit redraw, so it is set on the main thread rather
                         // than the worker.
                         Application.RunOnMainThread(new Action(() =>
                         {
-                            Progress = PP;
+                            Progress = progress;
                         }));
-                        Thread.Sleep(count);
+                        Thread.Sleep(sleepPerStep);
                     }
                 }
                 catch { }
@@ -68,7 +68,7 @@ namespace Shared
                     Thread run = Thread.CurrentThread;
                     Application.RunOnMainThread(new Action(() =>
                     {
-                        if (mLoadingThead != run) return;
+                        if (mLoadingThread != run) return;
                         IsStartLoading = false;
                         Progress = 0f;
                         mProgressLoadingView.BackgroundColor = UIColor.Clear;
@@ -76,7 +76,7 @@ namespace Shared
 
                 }
             }));
-            mLoadingThead.Start();
+            mLoadingThread.Start();
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Shared
         public void EndLoading()
         {
             IsStartLoading = false;
-            mLoadingThead?.Abort();
+            mLoadingThread?.Abort();
             Progress = 0f;
             mProgressLoadingView.BackgroundColor = UIColor.Clear;
         }
