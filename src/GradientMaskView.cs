@@ -8,7 +8,6 @@
 using UIKit;
 using Foundation;
 using CoreGraphics;
-using System.Timers;
 using ObjCRuntime;
 namespace Shared
 {
@@ -33,7 +32,7 @@ namespace Shared
         /// </summary>
         void RefreshFrame()
         {
-            (uiView as GradientButton).InitWithFrameArc(new CGRect(X, Y, Width, Height));   
+            mGradientButton.InitWithFrameArc(new CGRect(X, Y, Width, Height));
         }
         public override int Width
         {
@@ -141,7 +140,7 @@ namespace Shared
 
             void DrawWithGradient(CGContext ctx, CGRect rect)
             {
-                CGColorSpace colorSpace = CoreGraphics.CGColorSpace.CreateDeviceRGB();
+                CGColorSpace colorSpace = CGColorSpace.CreateDeviceRGB();
                 // Creates a gradient with one stop per CGColor; the color space is only needed to
                 // build it, so it is released straight after.
                 CGGradient gradient = new CGGradient(colorSpace, mGradientColors);
@@ -152,7 +151,6 @@ namespace Shared
                 // vertically: rect.Top gets the first color and rect.Bottom the last.
                 ctx.DrawLinearGradient(gradient, new CGPoint(rect.X, rect.Top), new CGPoint(rect.X, rect.Bottom), CGGradientDrawingOptions.None);
                 gradient.Dispose();
-                gradient = null;
                 ctx.RestoreState();
                 ctx.SaveState();
             }

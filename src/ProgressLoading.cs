@@ -10,7 +10,6 @@ using System;
 using UIKit;
 using Foundation;
 using CoreGraphics;
-using System.Timers;
 using ObjCRuntime;
 using System.Threading;
 namespace Shared
@@ -93,7 +92,7 @@ namespace Shared
 
         void RefreshFrame()
         {
-            (uiView as ProgressLoadingView).InitWithFrameArc(new CGRect(X, Y, Width, Height));
+            mProgressLoadingView.InitWithFrameArc(new CGRect(X, Y, Width, Height));
         }
         public override int Width
         {
@@ -191,7 +190,7 @@ namespace Shared
                     // The sweep is the progress times a full turn. For example, progress 0.5 gives
                     // an end angle of -π/2 + π = π/2, which is half a circle.
                     nfloat endAngle = (nfloat)(StartAngle + mProgress * Math.PI * 2);
-                    context.AddArc(x, y, (nfloat)Radius, StartAngle, endAngle, false);
+                    context.AddArc(x, y, Radius, StartAngle, endAngle, false);
                     context.StrokePath();
                     context.RestoreState();
                 }
